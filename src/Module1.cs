@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using ATL;
+using Native.NativeContainer;
 using Valneza.Ceny.DB;
 using Valneza.Ceny.Importer;
 using Valneza.Ceny.Importer.RekordyDanych;
@@ -62,11 +63,11 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CPlex* PlexCreate(CPlex** p0, uint p1, uint p2);
+	internal static partial CPlex* PlexCreate(CPlex** p0, uint p1, uint p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void free(void* p0);
+	internal static partial void free(void* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -74,11 +75,11 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int lstrcmpiA(sbyte* p0, sbyte* p1);
+	internal static partial int lstrcmpiA(sbyte* p0, sbyte* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void* calloc(uint p0, uint p1);
+	internal static partial void* calloc(uint p0, uint p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -98,7 +99,7 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern long _time64(long* p0);
+	internal static partial long _time64(long* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -118,35 +119,35 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void* @new(uint p0);
+	internal static partial void* @new(uint p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern sbyte* lstrcpynA(sbyte* p0, sbyte* p1, int p2);
+	internal static partial sbyte* lstrcpynA(sbyte* p0, sbyte* p1, int p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void MapWordToPtrDestroy(CMapWordToPtr* p0);
+	internal static partial void MapWordToPtrDestroy(CMapWordToPtr* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CMapWordToPtr* MapWordToPtrConstruct(CMapWordToPtr* p0, int p1);
+	internal static partial CMapWordToPtr* MapWordToPtrConstruct(CMapWordToPtr* p0, int p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern sbyte* StrGetString(CSimpleStringA* p0);
+	internal static partial sbyte* StrGetString(CSimpleStringA* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CPtrArray* PtrArrayConstruct(CPtrArray* p0);
+	internal static partial CPtrArray* PtrArrayConstruct(CPtrArray* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void AfxThrowInvalidArgException();
+	internal static partial void AfxThrowInvalidArgException();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void PtrArraySetAtGrow(CPtrArray* p0, int p1, void* p2);
+	internal static partial void PtrArraySetAtGrow(CPtrArray* p0, int p1, void* p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -154,11 +155,11 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void DeleteArray(void* p0);
+	internal static partial void DeleteArray(void* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void delete(void* p0);
+	internal static partial void delete(void* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -186,11 +187,11 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CStringA* StrConstruct(CStringA* p0, sbyte* p1);
+	internal static partial CStringA* StrConstruct(CStringA* p0, sbyte* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int memcpy_s(void* p0, uint p1, void* p2, uint p3);
+	internal static partial int memcpy_s(void* p0, uint p1, void* p2, uint p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -198,11 +199,11 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void StrDestroy(CStringA* p0);
+	internal static partial void StrDestroy(CStringA* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void AfxThrowMemoryException();
+	internal static partial void AfxThrowMemoryException();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -214,31 +215,31 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int memmove_s(void* p0, uint p1, void* p2, uint p3);
+	internal static partial int memmove_s(void* p0, uint p1, void* p2, uint p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void PlexFreeDataChain(CPlex* p0);
+	internal static partial void PlexFreeDataChain(CPlex* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern uint ArchiveRead(CArchive* p0, void* p1, uint p2);
+	internal static partial uint ArchiveRead(CArchive* p0, void* p1, uint p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void AfxThrowArchiveException(int p0, sbyte* p1);
+	internal static partial void AfxThrowArchiveException(int p0, sbyte* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ArchiveWrite(CArchive* p0, void* p1, uint p2);
+	internal static partial void ArchiveWrite(CArchive* p0, void* p1, uint p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern uint ArchiveReadCount(CArchive* p0);
+	internal static partial uint ArchiveReadCount(CArchive* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ArchiveWriteCount(CArchive* p0, uint p1);
+	internal static partial void ArchiveWriteCount(CArchive* p0, uint p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -250,7 +251,7 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void** MapWordToPtrAt(CMapWordToPtr* p0, ushort p1);
+	internal static partial void** MapWordToPtrAt(CMapWordToPtr* p0, ushort p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -262,19 +263,19 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void StringArraySetAtGrow(CStringArray* p0, int p1, sbyte* p2);
+	internal static partial void StringArraySetAtGrow(CStringArray* p0, int p1, sbyte* p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void StringArrayDestroy(CStringArray* p0);
+	internal static partial void StringArrayDestroy(CStringArray* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CStringArray* StringArrayConstruct(CStringArray* p0);
+	internal static partial CStringArray* StringArrayConstruct(CStringArray* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void AfxTryCleanup();
+	internal static partial void AfxTryCleanup();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -294,15 +295,15 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int WinAppInitInstance(CWinApp* p0);
+	internal static partial int WinAppInitInstance(CWinApp* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void WinAppDestroy(CWinApp* p0);
+	internal static partial void WinAppDestroy(CWinApp* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CWinApp* WinAppConstruct(CWinApp* p0, sbyte* p1);
+	internal static partial CWinApp* WinAppConstruct(CWinApp* p0, sbyte* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
