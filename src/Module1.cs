@@ -1305,7 +1305,7 @@ internal unsafe partial class Module1
 	internal static int ImporterAddError(CImporterCennika* p, sbyte* lpszErrMsg)
 	{
 		byte przerwano = (byte)((AddErrorCallbackInvoke((INativeAddErrorCallback*)p, lpszErrMsg) == 0) ? 1 : 0);
-		*(byte*)((int)p + 1712) = przerwano;
+		*(byte*)((int)p + 1720) = przerwano;
 		return (przerwano == 0) ? 1 : 0;
 	}
 
