@@ -2371,14 +2371,12 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// The root handle at 28 is emptied and its object becomes the current element at 24. After
-	/// this, the root slot no longer holds the root.
+	/// The root at 28 becomes the current element at 24; the root slot keeps it.
 	/// </summary>
 	internal static int CjpTreeGoToRoot(CCjpTreeHandler* p)
 	{
 		GcRootCjpTreeElem* root = (GcRootCjpTreeElem*)((int)p + 28);
 		CJPTreeElem value = GcRootCjpTreeElemGet(root);
-		GcRootCjpTreeElemSet(root, null);
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		AutoGcRootCjpTreeElemReset((msclr.AutoGcRootCjpTreeElem*)current, value);
 		// The sibling index becomes 0 when a current element exists, because ~(-1) is 0. Otherwise
@@ -2479,9 +2477,7 @@ internal unsafe partial class Module1
 	{
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		int result;
-		// The element's data is read without a null check. A current element without data would
-		// throw here, unlike CjpTreeIsDummyElement.
-		if ((object)GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).dane.RecType == RecCenTyp.Pozycja)
+		if ((object)GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).dane != null && GcRootCjpTreeElemGet(current).dane.RecType == RecCenTyp.Pozycja)
 		{
 			result = 1;
 		}
