@@ -183,7 +183,10 @@ internal unsafe partial class Module1
 		{
 			return 34;
 		}
-		Buffer.MemoryCopy(p2, p0, p1, p3);
+		// Through a copy, so overlapping ranges move correctly.
+		byte[] bytes = new byte[p3];
+		Marshal.Copy((IntPtr)p2, bytes, 0, (int)p3);
+		Marshal.Copy(bytes, 0, (IntPtr)p0, (int)p3);
 		return 0;
 	}
 
