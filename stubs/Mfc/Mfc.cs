@@ -1,7 +1,6 @@
 // Stand-in for MFC, ATL and the CRT: the types Module1 names and the bodies of the native calls
 // it makes, doing the same work on native memory. Not the libraries themselves.
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using ATL;
 
