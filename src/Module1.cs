@@ -1462,8 +1462,9 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// An OK result with no markups loaded is reported as a bad-directory result, so callers never
-	/// see success with an empty list.
+	/// Loaded markups are copied into the array as newly allocated WSK_NARZ_INFO elements. An OK
+	/// result with no markups loaded is reported as a bad-directory result, so callers never see
+	/// success with an empty list.
 	/// </summary>
 	internal static DbRes ImporterWczytajNarzuty(CImporterCennika* p, sbyte* sciezkaPliku, CArrayWskNarzInfo* pTabWskNarzutow)
 	{
@@ -1475,6 +1476,13 @@ internal unsafe partial class Module1
 		{
 			if (list != null && list.Count > 0)
 			{
+				WskNarzInfoArraySetSize(pTabWskNarzutow, list.Count, -1);
+				for (int index = 0; index < list.Count; index++)
+				{
+					WSK_NARZ_INFO* info = (WSK_NARZ_INFO*)@new(4u);
+					*(float*)info = list[index].Wartosc;
+					*(WSK_NARZ_INFO**)(index * 4 + *(int*)((int)pTabWskNarzutow + 4)) = info;
+				}
 				return KonwertujDbRes((int)dBRes);
 			}
 			dBRes = Valneza.Definitions.DbTypes.DBRes.ZłyKatalog;

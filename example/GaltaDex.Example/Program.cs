@@ -120,7 +120,12 @@ internal static unsafe class Program
 		{
 			File.WriteAllText(plik, "Materiały 15\nRobocizna 30\n");
 		}
-		Console.WriteLine("Markups from {0}: {1}", plik, Module1.ImporterWczytajNarzuty(p, Ansi(plik), null));
+		CArrayWskNarzInfo* narzuty = (CArrayWskNarzInfo*)Module1.calloc(1u, (uint)sizeof(CArrayWskNarzInfo));
+		Console.WriteLine("Markups from {0}: {1}", plik, Module1.ImporterWczytajNarzuty(p, Ansi(plik), narzuty));
+		for (int i = 0; i < *(int*)((int)narzuty + 8); i++)
+		{
+			Console.WriteLine("  markup {0}", **(float**)(i * 4 + *(int*)((int)narzuty + 4)));
+		}
 		CImporterCennika* klon = Module1.NeXCenyCloneImporterCennika(p);
 		Console.WriteLine("Clone: reference count {0}", Module1.ImporterGetRefCount(klon));
 		Module1.NeXCenyDeleteImporterCennika(klon);

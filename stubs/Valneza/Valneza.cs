@@ -10,6 +10,7 @@ namespace Valneza.Ceny.DB
 {
 	public class WskaznikNarzutu
 	{
+		public float Wartosc;
 	}
 }
 
@@ -62,7 +63,7 @@ namespace Valneza.Ceny.Importer
 		}
 
 		/// <summary>
-		/// Reads a markup file: one markup per non-empty line.
+		/// Reads a markup file: one markup per non-empty line, its value last.
 		/// </summary>
 		public DBRes WczytajNarzuty(string sciezkaPliku, ref List<WskaznikNarzutu> narzuty, bool parametr)
 		{
@@ -79,7 +80,8 @@ namespace Valneza.Ceny.Importer
 			{
 				if (linia.Trim().Length > 0)
 				{
-					narzuty.Add(new WskaznikNarzutu());
+					string[] slowa = linia.Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries);
+					narzuty.Add(new WskaznikNarzutu { Wartosc = float.Parse(slowa[slowa.Length - 1], System.Globalization.CultureInfo.InvariantCulture) });
 				}
 			}
 			return DBRes.OK;

@@ -108,9 +108,12 @@ public unsafe class ImporterTests
 		Directory.CreateDirectory(katalog);
 		File.WriteAllText(Path.Combine(katalog, "narzuty.txt"), "10\n\n20\n");
 		File.WriteAllText(Path.Combine(katalog, "pusty.txt"), "");
-		Assert.Equal(DbRes.OK, Module1.ImporterWczytajNarzuty(p, Host.Ansi(Path.Combine(katalog, "narzuty.txt")), null));
-		Assert.Equal(DbRes.ZłyKatalog, Module1.ImporterWczytajNarzuty(p, Host.Ansi(Path.Combine(katalog, "pusty.txt")), null));
-		Assert.Equal(DbRes.BrakPliku, Module1.ImporterWczytajNarzuty(p, Host.Ansi(Path.Combine(katalog, "brak.txt")), null));
+		int* narzuty = Host.Tablica();
+		Assert.Equal(DbRes.OK, Module1.ImporterWczytajNarzuty(p, Host.Ansi(Path.Combine(katalog, "narzuty.txt")), (CArrayWskNarzInfo*)narzuty));
+		int[] elementy = Host.Elementy(narzuty);
+		Assert.Equal(new[] { 10f, 20f }, new[] { *(float*)elementy[0], *(float*)elementy[1] });
+		Assert.Equal(DbRes.ZłyKatalog, Module1.ImporterWczytajNarzuty(p, Host.Ansi(Path.Combine(katalog, "pusty.txt")), (CArrayWskNarzInfo*)narzuty));
+		Assert.Equal(DbRes.BrakPliku, Module1.ImporterWczytajNarzuty(p, Host.Ansi(Path.Combine(katalog, "brak.txt")), (CArrayWskNarzInfo*)narzuty));
 		Directory.Delete(katalog, true);
 		Module1.NeXCenyDeleteImporterCennika(p);
 	}
