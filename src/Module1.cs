@@ -1043,16 +1043,7 @@ internal unsafe partial class Module1
 	{
 		if ((object)GcRootImporterCennikowGet((GcRootImporterCennikow*)p) != (object)_new_ptr)
 		{
-			int hasOld;
-			if ((object)GcRootImporterCennikowGet((GcRootImporterCennikow*)p) == null)
-			{
-				hasOld = 0;
-			}
-			else
-			{
-				hasOld = 1;
-			}
-			if ((byte)hasOld != 0)
+			if (GcRootImporterCennikowGet((GcRootImporterCennikow*)p) != null)
 			{
 				IDisposable disposable = GcRootImporterCennikowGet((GcRootImporterCennikow*)p) as IDisposable;
 				if (disposable != null)
@@ -1573,16 +1564,7 @@ internal unsafe partial class Module1
 	{
 		if ((object)GcRootCjpTreeElemGet((GcRootCjpTreeElem*)p) != (object)_new_ptr)
 		{
-			int hasOld;
-			if ((object)GcRootCjpTreeElemGet((GcRootCjpTreeElem*)p) == null)
-			{
-				hasOld = 0;
-			}
-			else
-			{
-				hasOld = 1;
-			}
-			if ((byte)hasOld != 0)
+			if (GcRootCjpTreeElemGet((GcRootCjpTreeElem*)p) != null)
 			{
 				IDisposable disposable = GcRootCjpTreeElemGet((GcRootCjpTreeElem*)p) as IDisposable;
 				if (disposable != null)
@@ -1896,16 +1878,7 @@ internal unsafe partial class Module1
 	{
 		if ((object)GcRootImporterDyskowGet((GcRootImporterDyskow*)p) != (object)_new_ptr)
 		{
-			int hasOld;
-			if ((object)GcRootImporterDyskowGet((GcRootImporterDyskow*)p) == null)
-			{
-				hasOld = 0;
-			}
-			else
-			{
-				hasOld = 1;
-			}
-			if ((byte)hasOld != 0)
+			if (GcRootImporterDyskowGet((GcRootImporterDyskow*)p) != null)
 			{
 				IDisposable disposable = GcRootImporterDyskowGet((GcRootImporterDyskow*)p) as IDisposable;
 				if (disposable != null)
@@ -1932,16 +1905,7 @@ internal unsafe partial class Module1
 	{
 		if ((object)GcRootImpBazaPakietGet((GcRootImpBazaPakiet*)p) != (object)_new_ptr)
 		{
-			int hasOld;
-			if ((object)GcRootImpBazaPakietGet((GcRootImpBazaPakiet*)p) == null)
-			{
-				hasOld = 0;
-			}
-			else
-			{
-				hasOld = 1;
-			}
-			if ((byte)hasOld != 0)
+			if (GcRootImpBazaPakietGet((GcRootImpBazaPakiet*)p) != null)
 			{
 				IDisposable disposable = GcRootImpBazaPakietGet((GcRootImpBazaPakiet*)p) as IDisposable;
 				if (disposable != null)
