@@ -77,7 +77,7 @@ internal unsafe partial class Module1
 	internal static POZ_UPR_TREE_NODE* CjpTreeBuildElementTree(CCjpTreeHandler* p, TDbRecKatal* pKatalog)
 	{
 		CJPTreeElem elem = GcRootCjpTreeElemGet((GcRootCjpTreeElem*)((int)p + 24));
-		if ((object)elem == null)
+		if (elem == null)
 		{
 			return null;
 		}
@@ -125,7 +125,7 @@ internal unsafe partial class Module1
 	internal static CJPTreeElem CjpTreeFindElement(CCjpTreeHandler* p, CJPTreeElem elem, CStringArray* elemPodst)
 	{
 		sbyte* nazwa = stackalloc sbyte[189];
-		for (int index = 0; index < *(int*)((int)elemPodst + 8) && (object)elem != null; index++)
+		for (int index = 0; index < *(int*)((int)elemPodst + 8) && elem != null; index++)
 		{
 			sbyte* szukana = StrGetString((CSimpleStringA*)(index * 4 + *(int*)((int)elemPodst + 4)));
 			CJPTreeElem parent = elem;

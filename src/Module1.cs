@@ -1041,7 +1041,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void AutoGcRootImporterCennikowReset(msclr.AutoGcRootImporterCennikow* p, ImporterCennikow _new_ptr)
 	{
-		if ((object)GcRootImporterCennikowGet((GcRootImporterCennikow*)p) != (object)_new_ptr)
+		if (GcRootImporterCennikowGet((GcRootImporterCennikow*)p) != _new_ptr)
 		{
 			if (GcRootImporterCennikowGet((GcRootImporterCennikow*)p) != null)
 			{
@@ -1229,12 +1229,10 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static int ImporterMaKolumnyCenBezNarzutu(CImporterCennika* p)
 	{
-		List<ImpBazaKolumnaCenEx> list = (List<ImpBazaKolumnaCenEx>)GcRootImporterCennikowGet(*(GcRootImporterCennikow**)((int)p + 16)).BazaInfo.KolumnyCen;
-		List<ImpBazaKolumnaCenEx>.Enumerator enumerator = list.GetEnumerator();
-		while (enumerator.MoveNext())
+		List<ImpBazaKolumnaCenEx> list = GcRootImporterCennikowGet(*(GcRootImporterCennikow**)((int)p + 16)).BazaInfo.KolumnyCen;
+		foreach (ImpBazaKolumnaCenEx kolumna in list)
 		{
-			ImpBazaKolumnaCenEx current = enumerator.Current;
-			if (current.Importowac == true && ((ImpBazaKolumnaCen)current).BCenaZNarz == false)
+			if (kolumna.Importowac && !kolumna.BCenaZNarz)
 			{
 				return 1;
 			}
@@ -1247,12 +1245,10 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static int ImporterMaKolumnyCenZNarzutem(CImporterCennika* p)
 	{
-		List<ImpBazaKolumnaCenEx> list = (List<ImpBazaKolumnaCenEx>)GcRootImporterCennikowGet(*(GcRootImporterCennikow**)((int)p + 16)).BazaInfo.KolumnyCen;
-		List<ImpBazaKolumnaCenEx>.Enumerator enumerator = list.GetEnumerator();
-		while (enumerator.MoveNext())
+		List<ImpBazaKolumnaCenEx> list = GcRootImporterCennikowGet(*(GcRootImporterCennikow**)((int)p + 16)).BazaInfo.KolumnyCen;
+		foreach (ImpBazaKolumnaCenEx kolumna in list)
 		{
-			ImpBazaKolumnaCenEx current = enumerator.Current;
-			if (current.Importowac == true && ((ImpBazaKolumnaCen)current).BCenaZNarz == true)
+			if (kolumna.Importowac && kolumna.BCenaZNarz)
 			{
 				return 1;
 			}
@@ -1387,7 +1383,7 @@ internal unsafe partial class Module1
 	{
 		*(int*)ppElementTree = 0;
 		uint treeHandler = (uint)(*(int*)((int)p + 20));
-		if (treeHandler != 0 && (object)GcRootCjpTreeElemGet((GcRootCjpTreeElem*)(treeHandler + 24)) != null)
+		if (treeHandler != 0 && GcRootCjpTreeElemGet((GcRootCjpTreeElem*)(treeHandler + 24)) != null)
 		{
 			return 1;
 		}
@@ -1562,7 +1558,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void AutoGcRootCjpTreeElemReset(msclr.AutoGcRootCjpTreeElem* p, CJPTreeElem _new_ptr)
 	{
-		if ((object)GcRootCjpTreeElemGet((GcRootCjpTreeElem*)p) != (object)_new_ptr)
+		if (GcRootCjpTreeElemGet((GcRootCjpTreeElem*)p) != _new_ptr)
 		{
 			if (GcRootCjpTreeElemGet((GcRootCjpTreeElem*)p) != null)
 			{
@@ -1876,7 +1872,7 @@ internal unsafe partial class Module1
 
 	internal static void AutoGcRootImporterDyskowReset(msclr.AutoGcRootImporterDyskow* p, ImporterDyskowCenowych _new_ptr)
 	{
-		if ((object)GcRootImporterDyskowGet((GcRootImporterDyskow*)p) != (object)_new_ptr)
+		if (GcRootImporterDyskowGet((GcRootImporterDyskow*)p) != _new_ptr)
 		{
 			if (GcRootImporterDyskowGet((GcRootImporterDyskow*)p) != null)
 			{
@@ -1903,7 +1899,7 @@ internal unsafe partial class Module1
 
 	internal static void AutoGcRootImpBazaPakietReset(msclr.AutoGcRootImpBazaPakiet* p, ImpBazaPakiet _new_ptr)
 	{
-		if ((object)GcRootImpBazaPakietGet((GcRootImpBazaPakiet*)p) != (object)_new_ptr)
+		if (GcRootImpBazaPakietGet((GcRootImpBazaPakiet*)p) != _new_ptr)
 		{
 			if (GcRootImpBazaPakietGet((GcRootImpBazaPakiet*)p) != null)
 			{
@@ -2354,7 +2350,7 @@ internal unsafe partial class Module1
 		// The sibling index becomes 0 when a current element exists, because ~(-1) is 0. Otherwise
 		// it stays -1, and a negative index means no position.
 		int index = -1;
-		if ((object)GcRootCjpTreeElemGet(current) != null)
+		if (GcRootCjpTreeElemGet(current) != null)
 		{
 			index = ~index;
 		}
@@ -2384,10 +2380,10 @@ internal unsafe partial class Module1
 	{
 		int result = 0;
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
-		if (*(int*)((int)p + 20) >= 0 && (object)GcRootCjpTreeElemGet(current) != null)
+		if (*(int*)((int)p + 20) >= 0 && GcRootCjpTreeElemGet(current) != null)
 		{
 			CJPTreeElem parent = GcRootCjpTreeElemGet(current)._parent;
-			if ((object)parent != null)
+			if (parent != null)
 			{
 				List<CJPTreeElem> list = parent.liscie;
 				if (list != null)
@@ -2434,7 +2430,7 @@ internal unsafe partial class Module1
 	{
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		int result;
-		if ((object)GcRootCjpTreeElemGet(current) != null && (GcRootCjpTreeElemGet(current).dane == null || GcRootCjpTreeElemGet(current).dane.IsDummyParent))
+		if (GcRootCjpTreeElemGet(current) != null && (GcRootCjpTreeElemGet(current).dane == null || GcRootCjpTreeElemGet(current).dane.IsDummyParent))
 		{
 			result = 1;
 		}
@@ -2449,7 +2445,7 @@ internal unsafe partial class Module1
 	{
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		int result;
-		if ((object)GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).dane != null && GcRootCjpTreeElemGet(current).dane.RecType == RecCenTyp.Pozycja)
+		if (GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).dane != null && GcRootCjpTreeElemGet(current).dane.RecType == RecCenTyp.Pozycja)
 		{
 			result = 1;
 		}
@@ -2464,7 +2460,7 @@ internal unsafe partial class Module1
 	{
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		int result;
-		if ((object)GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).liscie != null && GcRootCjpTreeElemGet(current).liscie.Count > 0)
+		if (GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).liscie != null && GcRootCjpTreeElemGet(current).liscie.Count > 0)
 		{
 			result = 1;
 		}
@@ -2479,7 +2475,7 @@ internal unsafe partial class Module1
 	{
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		int result;
-		if ((object)GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).ElementsCount.HasValue == true)
+		if (GcRootCjpTreeElemGet(current) != null && GcRootCjpTreeElemGet(current).ElementsCount.HasValue)
 		{
 			result = GcRootCjpTreeElemGet(current).ElementsCount.Value;
 		}
