@@ -27,7 +27,7 @@ internal unsafe partial class Module1
 		GcRootCjpTreeElemFree((GcRootCjpTreeElem*)((int)p + 24));
 		GcRootCjpTreeElemFree((GcRootCjpTreeElem*)((int)p + 28));
 		GcRootCjpTreeElemFree((GcRootCjpTreeElem*)((int)p + 56));
-		IntArraySetSize((CArrayInt*)((void*)p), 0, -1);
+		IntArraySetSize((CArrayInt*)p, 0, -1);
 		IntArraySetSize((CArrayInt*)((int)p + 32), 0, -1);
 	}
 
@@ -60,7 +60,7 @@ internal unsafe partial class Module1
 		int result = 0;
 		if (CjpTreeHasChildren(p) != 0)
 		{
-			IdxStackPush((CIdxStack*)((void*)p), *(int*)((int)p + 20));
+			IdxStackPush((CIdxStack*)p, *(int*)((int)p + 20));
 			*(int*)((int)p + 20) = 0;
 			GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 			CJPTreeElem value = GcRootCjpTreeElemGet(current).liscie[0];

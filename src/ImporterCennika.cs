@@ -71,7 +71,7 @@ internal unsafe partial class Module1
 
 	internal static CImporterDyskowCenowych* ImporterDyskowConstruct(CImporterDyskowCenowych* p, ImporterDyskowCenowych dysk)
 	{
-		StrConstruct((CStringA*)((void*)p), dysk.PierwszyTekst);
+		StrConstruct((CStringA*)p, dysk.PierwszyTekst);
 		StrConstruct((CStringA*)((int)p + 4), dysk.DrugiTekst);
 		StrConstruct((CStringA*)((int)p + 8), dysk.TrzeciTekst);
 		*(int*)((int)p + 20) = dysk.PierwszaLiczba;
@@ -85,7 +85,7 @@ internal unsafe partial class Module1
 
 	internal static void ImporterDyskowDestroy(CImporterDyskowCenowych* p)
 	{
-		StrDestroy((CStringA*)((void*)p));
+		StrDestroy((CStringA*)p);
 		StrDestroy((CStringA*)((int)p + 4));
 		StrDestroy((CStringA*)((int)p + 8));
 		GcRootImporterDyskow* root = *(GcRootImporterDyskow**)((int)p + 36);

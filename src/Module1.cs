@@ -315,7 +315,7 @@ internal unsafe partial class Module1
 	internal static int ListaImporterowAdd(CListaImporterowCennikow* p, CImporterCennika* pImporter)
 	{
 		int index = *(int*)((int)p + 8);
-		PtrArraySetAtGrow((CPtrArray*)((void*)p), index, (void*)pImporter);
+		PtrArraySetAtGrow((CPtrArray*)p, index, pImporter);
 		return index;
 	}
 
@@ -326,7 +326,7 @@ internal unsafe partial class Module1
 
 	internal static sbyte* ImporterDyskowGetPierwszyTekst(CImporterDyskowCenowych* p)
 	{
-		return StrGetString((CSimpleStringA*)((void*)p));
+		return StrGetString((CSimpleStringA*)p);
 	}
 
 	internal static sbyte* ImporterDyskowGetDrugiTekst(CImporterDyskowCenowych* p)
@@ -663,9 +663,9 @@ internal unsafe partial class Module1
 		RecInfoCennikaDestroy(p);
 		if ((s & 1) != 0)
 		{
-			delete((void*)p);
+			delete(p);
 		}
-		return (void*)p;
+		return p;
 	}
 
 	/// <summary>
@@ -1433,13 +1433,13 @@ internal unsafe partial class Module1
 				POZ_UPR_TREE_NODE* child = (POZ_UPR_TREE_NODE*)((int)pElementTree + 536);
 				do
 				{
-					ImporterFreeElementTree(p, (*(POZ_UPR_TREE_NODE**)child));
+					ImporterFreeElementTree(p, *(POZ_UPR_TREE_NODE**)child);
 					*(int*)child = 0;
 					index++;
 					child = (POZ_UPR_TREE_NODE*)((int)child + 4);
 				}while (index < *(int*)((int)pElementTree + 532));
 			}
-			free((void*)pElementTree);
+			free(pElementTree);
 		}
 	}
 
@@ -1499,7 +1499,7 @@ internal unsafe partial class Module1
 			if (refCount <= 1)
 			{
 				ImporterCennikaDestroy(pObjRef);
-				delete((void*)pObjRef);
+				delete(pObjRef);
 			}
 			else
 			{
@@ -1773,7 +1773,7 @@ internal unsafe partial class Module1
 				{
 					chunk = 536870911u;
 				}
-				ArchiveWrite(ar, (void*)element, chunk * 4);
+				ArchiveWrite(ar, element, chunk * 4);
 				remaining -= chunk;
 				element = (int*)((int)(chunk * 4) + (int)element);
 			}
@@ -1794,7 +1794,7 @@ internal unsafe partial class Module1
 					chunk = 536870911u;
 				}
 				uint size = chunk * 4;
-				if (ArchiveRead(ar, (void*)element, size) != size)
+				if (ArchiveRead(ar, element, size) != size)
 				{
 					AfxThrowArchiveException(3, null);
 					break;
@@ -2105,7 +2105,7 @@ internal unsafe partial class Module1
 				POZ_UPR_TREE_NODE* child = (POZ_UPR_TREE_NODE*)((int)pTree + 536);
 				do
 				{
-					FreeElementTree((*(POZ_UPR_TREE_NODE**)child));
+					FreeElementTree(*(POZ_UPR_TREE_NODE**)child);
 					*(int*)child = 0;
 					index++;
 					child = (POZ_UPR_TREE_NODE*)((int)child + 4);
@@ -2284,7 +2284,7 @@ internal unsafe partial class Module1
 			// finished.
 			if (!constructed)
 			{
-				delete((void*)allocated);
+				delete(allocated);
 			}
 		}
 		*(CSNeXImporCenHandlerPrivate**)p = handlerPrivate;
@@ -2419,7 +2419,7 @@ internal unsafe partial class Module1
 			result = 0;
 			return result;
 		}
-		*(int*)((int)p + 20) = IdxStackPop((CIdxStack*)((void*)p));
+		*(int*)((int)p + 20) = IdxStackPop((CIdxStack*)p);
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		CJPTreeElem value = GcRootCjpTreeElemGet(current)._parent;
 		AutoGcRootCjpTreeElemReset((msclr.AutoGcRootCjpTreeElem*)current, value);
@@ -2494,7 +2494,7 @@ internal unsafe partial class Module1
 	{
 		int value = *(int*)((int)p + 20);
 		*(int*)((int)p + 52) = value;
-		IdxStackCopy((CIdxStack*)((int)p + 32), (CIdxStack*)((void*)p));
+		IdxStackCopy((CIdxStack*)((int)p + 32), (CIdxStack*)p);
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		CJPTreeElem currentElem = GcRootCjpTreeElemGet(current);
 		GcRootCjpTreeElem* saved = (GcRootCjpTreeElem*)((int)p + 56);
@@ -2506,7 +2506,7 @@ internal unsafe partial class Module1
 		if (savedIndex >= 0)
 		{
 			*(int*)((int)p + 20) = savedIndex;
-			IdxStackCopy((CIdxStack*)((void*)p), (CIdxStack*)((int)p + 32));
+			IdxStackCopy((CIdxStack*)p, (CIdxStack*)((int)p + 32));
 			CJPTreeElem savedElem = GcRootCjpTreeElemGet(saved);
 			AutoGcRootCjpTreeElemReset((msclr.AutoGcRootCjpTreeElem*)current, savedElem);
 		}
