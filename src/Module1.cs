@@ -363,10 +363,9 @@ internal unsafe partial class Module1
 		int position = 0;
 		if (*(int*)((int)p + 12) != 0)
 		{
-			// ~0 equals -1, which is the non-null marker.
-			position = ~position;
+			position = -1;
 		}
-		return *(__POSITION**)(&position);
+		return (__POSITION*)position;
 	}
 
 	internal static FPBC ImporterGetFormatPliku(CImporterCennika* p)
@@ -1271,7 +1270,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static int ImporterRelease(CImporterCennika* p)
 	{
-		*(int*)((int)p + 912) = *(int*)((int)p + 912) + -1;
+		*(int*)((int)p + 912) = *(int*)((int)p + 912) - 1;
 		return *(int*)((int)p + 912);
 	}
 
@@ -1608,7 +1607,7 @@ internal unsafe partial class Module1
 	{
 		*(int*)s = *(int*)((int)p + 16);
 		*(CListRecPozUpr.CNode**)((int)p + 16) = s;
-		*(int*)((int)p + 12) = *(int*)((int)p + 12) + -1;
+		*(int*)((int)p + 12) = *(int*)((int)p + 12) - 1;
 		if (*(int*)((int)p + 12) == 0)
 		{
 			*(int*)((int)p + 12) = 0;
@@ -1687,7 +1686,7 @@ internal unsafe partial class Module1
 	{
 		*(int*)s = *(int*)((int)p + 16);
 		*(CListRecCen.CNode**)((int)p + 16) = s;
-		*(int*)((int)p + 12) = *(int*)((int)p + 12) + -1;
+		*(int*)((int)p + 12) = *(int*)((int)p + 12) - 1;
 		if (*(int*)((int)p + 12) == 0)
 		{
 			*(int*)((int)p + 12) = 0;
@@ -2347,12 +2346,12 @@ internal unsafe partial class Module1
 		CJPTreeElem value = GcRootCjpTreeElemGet(root);
 		GcRootCjpTreeElem* current = (GcRootCjpTreeElem*)((int)p + 24);
 		AutoGcRootCjpTreeElemReset((msclr.AutoGcRootCjpTreeElem*)current, value);
-		// The sibling index becomes 0 when a current element exists, because ~(-1) is 0. Otherwise
-		// it stays -1, and a negative index means no position.
+		// The sibling index becomes 0 when a current element exists. Otherwise it stays -1, and a
+		// negative index means no position.
 		int index = -1;
 		if (GcRootCjpTreeElemGet(current) != null)
 		{
-			index = ~index;
+			index = 0;
 		}
 		*(int*)((int)p + 20) = index;
 		// This clears the parent-index stack, because the walk restarts at the top.
