@@ -1805,27 +1805,26 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// The type is shifted down by 4 before the switch, so types 4, 7, 16 and 22 give 0. Type 20
-	/// and all unlisted types give 1.
+	/// Types 4, 7, 16 and 22 give 0. Type 20 and all unlisted types give 1.
 	/// </summary>
 	internal static int ImporterDyskowCheckTypPlyty(CImporterDyskowCenowych* p)
 	{
 		int result = 1;
-		switch ((int)GcRootImporterDyskowGet(*(GcRootImporterDyskow**)((int)p + 36)).TypPlyty - 4)
+		switch (GcRootImporterDyskowGet(*(GcRootImporterDyskow**)((int)p + 36)).TypPlyty)
 		{
-		case 0:
+		case 4:
 			result = 0;
 			break;
-		case 3:
-			result = 0;
-			break;
-		case 12:
+		case 7:
 			result = 0;
 			break;
 		case 16:
+			result = 0;
+			break;
+		case 20:
 			result = 1;
 			break;
-		case 18:
+		case 22:
 			result = 0;
 			break;
 		}
