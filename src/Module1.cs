@@ -901,136 +901,106 @@ internal unsafe partial class Module1
 	{
 		// The handle value is stored in the first 4 bytes of the root. It is zeroed after Free so
 		// a later Get or Free does not reuse a released handle.
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static ImpBazaPakiet GcRootImpBazaPakietGet(GcRootImpBazaPakiet* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (ImpBazaPakiet)gCHandle.Target;
+		return (ImpBazaPakiet)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void GcRootImpBazaInfoFree(GcRootImpBazaInfo* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static ImpBazaInfo GcRootImpBazaInfoGet(GcRootImpBazaInfo* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (ImpBazaInfo)gCHandle.Target;
+		return (ImpBazaInfo)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void GcRootImporterCennikowFree(GcRootImporterCennikow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static ImporterCennikow GcRootImporterCennikowGet(GcRootImporterCennikow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (ImporterCennikow)gCHandle.Target;
+		return (ImporterCennikow)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void GcRootListaImporterowFree(GcRootListaImporterow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static List<ImporterCennikow> GcRootListaImporterowGet(GcRootListaImporterow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (List<ImporterCennikow>)gCHandle.Target;
+		return (List<ImporterCennikow>)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void GcRootDataPoziomyFree(GcRootDataPoziomy* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static Valneza.Definitions.DbTypes.DataPoziomy GcRootDataPoziomyGet(GcRootDataPoziomy* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (Valneza.Definitions.DbTypes.DataPoziomy)gCHandle.Target;
+		return (Valneza.Definitions.DbTypes.DataPoziomy)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void GcRootListaStringowFree(GcRootListaStringow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static List<string> GcRootListaStringowGet(GcRootListaStringow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (List<string>)gCHandle.Target;
+		return (List<string>)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void GcRootListaKolumnCenFree(GcRootListaKolumnCen* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static List<ImpBazaKolumnaCenEx> GcRootListaKolumnCenGet(GcRootListaKolumnCen* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (List<ImpBazaKolumnaCenEx>)gCHandle.Target;
+		return (List<ImpBazaKolumnaCenEx>)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static GcRootImpBazaInfo* GcRootImpBazaInfoSet(GcRootImpBazaInfo* p, ImpBazaInfo t)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		object target = t;
-		gCHandle.Target = target;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
+		handle.Target = t;
 		return p;
 	}
 
@@ -1060,10 +1030,8 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static GcRootImporterCennikow* GcRootImporterCennikowSet(GcRootImporterCennikow* p, ImporterCennikow t)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		object target = t;
-		gCHandle.Target = target;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
+		handle.Target = t;
 		return p;
 	}
 
@@ -1538,18 +1506,14 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static void GcRootCjpTreeElemFree(GcRootCjpTreeElem* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static CJPTreeElem GcRootCjpTreeElemGet(GcRootCjpTreeElem* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (CJPTreeElem)gCHandle.Target;
+		return (CJPTreeElem)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	/// <summary>
@@ -1575,10 +1539,8 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static GcRootCjpTreeElem* GcRootCjpTreeElemSet(GcRootCjpTreeElem* p, CJPTreeElem t)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		object target = t;
-		gCHandle.Target = target;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
+		handle.Target = t;
 		return p;
 	}
 
@@ -1854,18 +1816,14 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static void GcRootImporterDyskowFree(GcRootImporterDyskow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static ImporterDyskowCenowych GcRootImporterDyskowGet(GcRootImporterDyskow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (ImporterDyskowCenowych)gCHandle.Target;
+		return (ImporterDyskowCenowych)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	internal static void AutoGcRootImporterDyskowReset(msclr.AutoGcRootImporterDyskow* p, ImporterDyskowCenowych _new_ptr)
@@ -1888,10 +1846,8 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static GcRootImporterDyskow* GcRootImporterDyskowSet(GcRootImporterDyskow* p, ImporterDyskowCenowych t)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		object target = t;
-		gCHandle.Target = target;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
+		handle.Target = t;
 		return p;
 	}
 
@@ -1915,10 +1871,8 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static GcRootImpBazaPakiet* GcRootImpBazaPakietSet(GcRootImpBazaPakiet* p, ImpBazaPakiet t)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		object target = t;
-		gCHandle.Target = target;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)p));
+		handle.Target = t;
 		return p;
 	}
 
@@ -2304,9 +2258,7 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static void GcRootImportCennHandlerFree(GcRootImportCennHandler* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
@@ -2314,26 +2266,20 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal static void GcRootListaFormatowFree(GcRootListaFormatow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Free();
 		*(int*)p = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal static List<Valneza.Definitions.DbCeny.FPBC> GcRootListaFormatowGet(GcRootListaFormatow* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (List<Valneza.Definitions.DbCeny.FPBC>)gCHandle.Target;
+		return (List<Valneza.Definitions.DbCeny.FPBC>)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	[SecuritySafeCritical]
 	internal static ImportCennHandler GcRootImportCennHandlerGet(GcRootImportCennHandler* p)
 	{
-		IntPtr intPtr = new IntPtr((void*)(*(int*)p));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (ImportCennHandler)gCHandle.Target;
+		return (ImportCennHandler)GCHandle.FromIntPtr(new IntPtr(*(int*)p)).Target;
 	}
 
 	/// <summary>
