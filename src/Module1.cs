@@ -1424,9 +1424,8 @@ internal unsafe partial class Module1
 	{
 		List<WskaznikNarzutu> list = null;
 		ImporterCennikow importerCennikow = GcRootImporterCennikowGet(*(GcRootImporterCennikow**)((int)p + 16));
-		string sciezkaPliku2 = new string(sciezkaPliku);
-		Valneza.Definitions.DbTypes.DBRes dBRes = importerCennikow.WczytajNarzuty(sciezkaPliku2, ref list, false);
-		if (dBRes == Valneza.Definitions.DbTypes.DBRes.OK)
+		Valneza.Definitions.DbTypes.DBRes dbRes = importerCennikow.WczytajNarzuty(new string(sciezkaPliku), ref list, false);
+		if (dbRes == Valneza.Definitions.DbTypes.DBRes.OK)
 		{
 			if (list != null && list.Count > 0)
 			{
@@ -1437,11 +1436,11 @@ internal unsafe partial class Module1
 					*(float*)info = list[index].Wartosc;
 					*(WSK_NARZ_INFO**)(index * 4 + *(int*)((int)pTabWskNarzutow + 4)) = info;
 				}
-				return KonwertujDbRes((int)dBRes);
+				return KonwertujDbRes((int)dbRes);
 			}
-			dBRes = Valneza.Definitions.DbTypes.DBRes.ZłyKatalog;
+			dbRes = Valneza.Definitions.DbTypes.DBRes.ZłyKatalog;
 		}
-		return KonwertujDbRes((int)dBRes);
+		return KonwertujDbRes((int)dbRes);
 	}
 
 	/// <summary>
